@@ -1,0 +1,88 @@
+using CRUDpr.AppData;
+using CRUDpr.ClassForUpdate;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Xml;
+
+namespace CRUDpr
+{
+    /// <summary>
+    /// Логика взаимодействия для MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        
+        #region Ссылки
+        private UpdateChecker checker = new UpdateChecker();
+        List<ClassForUpdate.Release> releases;
+        private System.Version? lastversion;
+        private System.Version? version;
+        #endregion
+        #region Переменные для версий
+        private readonly string xmlPath = "version.xml";
+        #endregion
+        public MainWindow()
+        {
+            InitializeComponent();
+            ApiSend();
+            Thread.Sleep(1000);
+            if(!File.Exists(xmlPath))
+            {
+                MessageBox.Show("Ошибка! Отсутствует файл версии.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                Application.Current.Shutdown();
+            }
+        }
+
+        private async void ApiSend()
+        {
+            try
+            {
+                using(HttpClient client = new())
+                {
+                    client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
+                    client.DefaultRequestHeaders.Add("User-Agent", ".NET Foundation Repository Reporter");
+                    XmlDocument xmlDataDocument = new();
+                    xmlDataDocument.Load(xmlPath);
+                    this.releases = await checker.ProcessRepositoriesAsync(client,xmlDataDocument);
+                    this.lastversion = new System.Version(this.releases[0].Version.Replace("v",""));
+                    this.version = new System.Version(xmlDataDocument.GetElementsByTagName("myprogram")[0].InnerText.Replace("v", ""));
+                }
+            }
+            catch (Exception ex)
+            {
+                throw;
+            }
+        }
+
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            using (HttpClient client = new())
+            {
+                client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
+                client.DefaultRequestHeaders.Add("User-Agent", ".NET Foundation Repository Reporter");
+                if (IsUpdateAvaliable())
+                {
+                    if (MessageBox.Show("Доступно обновление! Обновить сейчас?", "Обновление", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                    {
+                        await checker.GetUpdate(this.lastversion.ToString(), this.releases[0].Zipball_url, client);
+
+                    }
+                }
+            }
+        }
+        private bool IsUpdateAvaliable()
+        {
+            if (this.lastversion > this.version)
+                return true;
+            else
+                return false;
+        }
+    }
+}
