@@ -1,4 +1,3 @@
-using CRUDpr.AppData;
 using CRUDpr.ClassForUpdate;
 using System;
 using System.Collections.Generic;
@@ -63,6 +62,7 @@ namespace CRUDpr
 
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            MainFrame.Navigate(new Pages.AuthPage());
             using (HttpClient client = new())
             {
                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
