@@ -37,7 +37,6 @@ namespace CRUDpr.Pages
                 // Reset on every load so that returning to this page does not add the same
                 // passengers again.
                 passengerFulls = new List<PassengerFullInfoClass>();
-                PassengerFullInfoClass passengerFullInfoClass = new PassengerFullInfoClass();
                 int count = 1;
                 TimeFromBlock.Text = trainPathInfo.TimeGo.ToString();
                 DateFromBlock.Text = trainPathInfo.DateGo.ToString();
@@ -70,9 +69,10 @@ namespace CRUDpr.Pages
                     // trailing space.
                     SeatAllBlock.Text += el.seatnumber.ToString() + " ";
                 }
-                foreach(var el in tickets)
+                // One row per passenger: passport i goes with ticket i.
+                foreach(var item in passport)
                 {
-                    foreach(var item in passport)
+                    var el = tickets[count - 1];
                     {
                         foreach (var doct in db.documenttype.Where(x => x.id == item.doctypeid).ToList())
                         {
@@ -83,6 +83,7 @@ namespace CRUDpr.Pages
                                     // A passenger is added only when its document type, human type
                                     // and citizenship rows are all found. Otherwise nothing is
                                     // added for that passport, but the number still advances.
+                                    PassengerFullInfoClass passengerFullInfoClass = new PassengerFullInfoClass();
                                     passengerFullInfoClass.id = count;
                                     passengerFullInfoClass.humantype = human.name;
                                     passengerFullInfoClass.lastname = item.lastname;
@@ -142,25 +143,27 @@ namespace CRUDpr.Pages
         {
             try
             {
-                int count = 1, count2 = 1;
+                int count = 1, count2;
                 string number = "";
                 foreach (CRUDpr.DBContext.Passport el in passport)
                 {
-                    // The new id is the current last id plus one. Last() throws on an empty
-                    // passport table, which ends up in the error dialog.
-                    int lastId = db.passport.OrderBy(n => n).Last().id;
+                    // The new id is the current last id plus one; on an empty passport table
+                    // the first id is 1.
+                    int lastId = db.passport.OrderBy(n => n).LastOrDefault()?.id ?? 0;
                     el.id = lastId + 1;
                     db.passport.Add(el);
                     // Each passport is saved at once so that the lookup below finds it as the last
                     // row.
                     db.SaveChanges();
 
+                    // Passport number count gets ticket number count only.
+                    count2 = 1;
                     foreach (CRUDpr.DBContext.Ticket elma in tickets)
                     {
                         if (count == count2)
                         {
                             var lastpasp = db.passport.OrderBy(n => n).Last();
-                            var lastid = db.ticket.OrderBy(n => n).Last().id;
+                            var lastid = db.ticket.OrderBy(n => n).LastOrDefault()?.id ?? 0;
                             elma.id = lastid + 1;
                             // The ticket is linked to the last saved passport, which is the one
                             // just added above.
@@ -173,9 +176,9 @@ namespace CRUDpr.Pages
                             // Ticket ids are collected as space-separated text in save order.
                             number += lasttick.id.ToString() + " ";
                         }
+                        count2++;
                     }
                     count++;
-                    count2++;
                 }
                 CreateTicketDocClass createTicketDoc = new CreateTicketDocClass();
                 // The trailing space leaves an empty last element. For example, "12 13 " splits

@@ -39,7 +39,8 @@ namespace CRUDpr.Pages
                     FirstNameBlock.Text = item.firstname;
                     if (infoWorker.patronymic != null)
                         PatronymicBlock.Text = item.patronymic;
-                    BirthPicker.SelectedDate = item.birth;
+                    // хранится в UTC, показывается в местном времени
+                    BirthPicker.SelectedDate = item.birth?.ToLocalTime();
                     RoleBox.SelectedIndex = item.roleid - 1;
                     LoginBlock.Text = item.login;
                     PasswordBlock.Text = item.password;

@@ -118,14 +118,14 @@ namespace CRUDpr.Pages
                 costall = new List<decimal>();
                 bool skip = false;
 
-                // If a result with the same departure time is already collected, the totals are
-                // left reset: classwagonname stays empty and the caller drops this entry. Two
-                // trains leaving at the same time therefore show as one.
+                // If a result for the same train is already collected, the totals are left
+                // reset: classwagonname stays empty and the caller drops this entry, so each
+                // train is added once.
                 if (trainPathInfos.Count > 0)
                 {
                     foreach (var x in trainPathInfos)
                     {
-                        if (x.TimeGo == trainPath.TimeGo)
+                        if (x.IdTrain == trainPath.IdTrain)
                         {
                             skip = true;
                             break;
@@ -156,11 +156,10 @@ namespace CRUDpr.Pages
                             // "from" fare.
                             costall.Add(costtrain);
                             costtrain = 0;
-                            // Counts tickets sold for this wagon on the picked date. Tickets for
-                            // today or earlier are not counted, so a trip today shows every seat
-                            // as free.
+                            // Counts tickets sold for this wagon on the picked date, today
+                            // included; tickets for earlier days are not counted.
                             tickets = db.ticket.Where(x => x.trainwagonid == trainwagon.id && x.datego == DateOnly.FromDateTime(DateGoPicker.SelectedDate.Value) &&
-                            x.datego > DateOnly.FromDateTime(DateTime.Now.Date)).Count();
+                            x.datego >= DateOnly.FromDateTime(DateTime.Now.Date)).Count();
                             if (tickets != 0)
                             {
                                 // end holds the last wagon id counted, so the same wagon seen
@@ -220,7 +219,7 @@ namespace CRUDpr.Pages
 
                         // The same trainPath object is filled again for every wagon row, and it is
                         // added at most once, because the repeat check in SearchCost then finds
-                        // its own departure time and skips.
+                        // its own train and skips.
                         foreach (TrainWagon wag in db.trainwagon.Where(x => x.trainstationid == trains.id).ToList())
                         {
                             trainPath.IdTrain = trains.id;

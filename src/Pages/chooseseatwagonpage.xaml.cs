@@ -80,12 +80,11 @@ namespace CRUDpr.Pages
 
                         //номер занятых мест
                         var countbusyseats = db.ticket.Where(z => z.trainstationid == x.trainstationid && z.datego == selectedItem.DateGo
-                        && z.trainwagonid == x.id && z.datego > DateOnly.FromDateTime(DateTime.Now.Date)).Count();
-                        // Tickets count as sold only when their travel date is after today, so a
-                        // trip dated today or earlier shows every seat of the wagon as free.
+                        && z.trainwagonid == x.id && z.datego >= DateOnly.FromDateTime(DateTime.Now.Date)).Count();
+                        // Tickets count as sold when their travel date is today or later.
                         int[] arrSeat = new int[countbusyseats];
                         var seatnumber = db.ticket.Where(z => z.trainstationid == x.trainstationid && z.datego == selectedItem.DateGo
-                        && z.trainwagonid == x.id && z.datego > DateOnly.FromDateTime(DateTime.Now.Date)).ToList();
+                        && z.trainwagonid == x.id && z.datego >= DateOnly.FromDateTime(DateTime.Now.Date)).ToList();
                         if (countbusyseats != 0)//есть проданные места
                         {
                             // Free seats are the wagon capacity minus the number of matching
@@ -106,8 +105,7 @@ namespace CRUDpr.Pages
                             for (int j = 0; j < x.seats; j++)//j - номер текущего места
                             {
                                 // cRows counts every seat, sold or free, so rows stay aligned to
-                                // seat numbers. A break and the reset of cRows are written only
-                                // when the seat that closes the row is free.
+                                // seat numbers. A row ends at its last seat, free or sold.
                                 cRows++;
 
                                 for (int p = 0; p < arrSeat.Length; p++)//p счетчик массива проданных мест
@@ -141,6 +139,12 @@ namespace CRUDpr.Pages
                                         else
                                             showseatnumber = showseatnumber + (j+1).ToString() + " ";
                                     }
+                                }
+                                else if (x.seats % 4 == 0 ? cRows == x.seats / 4 : j == (x.seats / 2) - 1)
+                                {
+                                    //проданное место закрывает строку
+                                    showseatnumber = showseatnumber + "\n";
+                                    cRows = 0;
                                 }
                             }
                             wagontraininfo.NumberSeats = showseatnumber;
