@@ -65,8 +65,9 @@ namespace CRUDpr.ClassForUpdate
                 using (FileStream outputFileStream = new FileStream(path, FileMode.Create))
                 {
                     inputStream.CopyTo(outputFileStream);
-                    ZipExtraction(Environment.CurrentDirectory + "\\updates", fileName);
                 }
+                // the updater gets the zip only once it is written out and closed
+                ZipExtraction(Environment.CurrentDirectory + "\\updates", fileName);
             }
             catch (Exception ex)
             {
