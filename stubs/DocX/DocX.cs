@@ -66,7 +66,7 @@ namespace Xceed.Document.NET
         internal Paragraph(string text, Formatting formatting)
         {
             this.text = text;
-            this.formatting = formatting ?? new Formatting();
+            this.formatting = formatting;
         }
 
         public Alignment? Alignment { get; set; }
