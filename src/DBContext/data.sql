@@ -11,7 +11,7 @@ INSERT INTO station (name) VALUES ('Москва'), ('Санкт-Петербу�
 
 INSERT INTO train (namecarrier) VALUES ('Северный экспресс'), ('Невский экспресс'), ('Волжский экспресс');
 
--- Times are stored in UTC; datecome is the number of days from departure to arrival.
+-- Each route's own departure and arrival clock times, written with +00: the pages show the stored clock as it is; datecome is the number of days from departure to arrival.
 INSERT INTO trainstation (trainid, departurestation, targetstation, timestart, timefinish, datecome) VALUES
 (1, 1, 2, '2026-01-01 08:00:00+00', '2026-01-01 12:00:00+00', 0),
 (2, 1, 2, '2026-01-01 08:00:00+00', '2026-01-01 16:00:00+00', 0),

@@ -157,7 +157,10 @@ namespace CRUDpr.Pages
                             if (i == this.passengerInfo.id)
                             {
                                 if (ExemptionBox.SelectedIndex != -1)
+                                {
                                     ticket.exemption = (ExemptionBox.SelectedItem as Exemption).id;
+                                    ticket.price = wagonTrainInfo.Cost - wagonTrainInfo.Cost * (ExemptionBox.SelectedItem as Exemption).discount / 100;
+                                }
                             }
                             i++;
                         }
