@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -23,6 +24,7 @@ namespace CRUDpr
         List<ClassForUpdate.Release> releases;
         private System.Version? lastversion;
         private System.Version? version;
+        private Task apiSend = Task.CompletedTask;
         #endregion
         #region Переменные для версий
         private readonly string xmlPath = "version.xml";
@@ -30,16 +32,15 @@ namespace CRUDpr
         public MainWindow()
         {
             InitializeComponent();
-            ApiSend();
-            Thread.Sleep(1000);
             if(!File.Exists(xmlPath))
             {
                 MessageBox.Show("Ошибка! Отсутствует файл версии.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current.Shutdown();
             }
+            else apiSend = ApiSend();
         }
 
-        private async void ApiSend()
+        private async Task ApiSend()
         {
             try
             {
@@ -50,13 +51,13 @@ namespace CRUDpr
                     XmlDocument xmlDataDocument = new();
                     xmlDataDocument.Load(xmlPath);
                     this.releases = await checker.ProcessRepositoriesAsync(client,xmlDataDocument);
-                    this.lastversion = new System.Version(this.releases[0].Version.Replace("v",""));
+                    if (this.releases.Count > 0) this.lastversion = new System.Version(this.releases[0].Version.Replace("v",""));
                     this.version = new System.Version(xmlDataDocument.GetElementsByTagName("myprogram")[0].InnerText.Replace("v", ""));
                 }
             }
             catch (Exception ex)
             {
-                throw;
+                new Windows.WriteemailErrorWindow(ex).ShowDialog();
             }
         }
 
@@ -67,11 +68,19 @@ namespace CRUDpr
             {
                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
                 client.DefaultRequestHeaders.Add("User-Agent", ".NET Foundation Repository Reporter");
+                await apiSend;
                 if (IsUpdateAvaliable())
                 {
                     if (MessageBox.Show("Доступно обновление! Обновить сейчас?", "Обновление", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                     {
-                        await checker.GetUpdate(this.lastversion.ToString(), this.releases[0].Zipball_url, client);
+                        try
+                        {
+                            await checker.GetUpdate(this.lastversion.ToString(), this.releases[0].Zipball_url, client);
+                        }
+                        catch (Exception ex)
+                        {
+                            new Windows.WriteemailErrorWindow(ex).ShowDialog();
+                        }
 
                     }
                 }

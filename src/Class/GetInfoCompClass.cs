@@ -34,7 +34,7 @@ namespace CRUDpr.Class
                 default:
                     foreach (ManagementObject obj in searcher.Get())
                         // добавляем полученные результаты в список и удаляем пробелы в начале и конце
-                        result.Add(obj[ClassItemField].ToString().Trim());
+                        result.Add(Convert.ToString(obj[ClassItemField]).Trim());
                     break;
             }
 

@@ -93,6 +93,7 @@ namespace CRUDpr.ClassForUpdate
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
     }

@@ -63,6 +63,7 @@ namespace CRUDpr.Pages
                 }
                 IdWagonBlock.Text = wagonTrainInfo.IdWagon.ToString();
                 ClassWagonBlock.Text = wagonTrainInfo.ClassWagonName;
+                SeatAllBlock.Text = "";
                 foreach(var el in tickets)
                 {
                     // Seat numbers are joined with a single space, and the text ends with a

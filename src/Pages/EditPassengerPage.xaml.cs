@@ -48,13 +48,13 @@ namespace CRUDpr.Pages
                 else
                     FemCheck.IsChecked = true;
                 ExemptionBox.ItemsSource = db.exemption.ToList();
-                ExemptionBox.SelectedIndex = passengerInfo.exemption - 1;
+                ExemptionBox.SelectedItem = db.exemption.Find(passengerInfo.exemption);
                 CitizenshipBox.ItemsSource = db.citizenship.Where(x => x.name == passengerInfo.citizenship).ToList();
                 CitizenshipBox.SelectedIndex = 0;
                 DocumentTypeBox.ItemsSource = db.documenttype.ToList();
                 foreach (var item in db.documenttype.Where(x => x.name == passengerInfo.doctype).ToList())
                 {
-                    DocumentTypeBox.SelectedIndex = item.id - 1;
+                    DocumentTypeBox.SelectedItem = item;
                 }
                 NumberDocBox.Text = passengerInfo.numberdoc;
                 if (passengerInfo.humantype != "Взрослый")

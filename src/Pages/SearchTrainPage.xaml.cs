@@ -60,8 +60,8 @@ namespace CRUDpr.Pages
             try
             {
                 // Each box drops the station picked in the other, so departure and arrival can't
-                // be the same. Replacing ItemsSource clears the current selection of that box and
-                // raises its SelectionChanged again.
+                // be the same. Replacing ItemsSource keeps a box's selection, because the page's one
+                // context hands back the same Station objects.
                 if (FromBox.SelectedIndex != -1) ToBox.ItemsSource = db.station.Where(x => x.name != (FromBox.SelectedItem as Station).name).ToList();
                 if (ToBox.SelectedIndex != -1) FromBox.ItemsSource = db.station.Where(x => x.name != (ToBox.SelectedItem as Station).name).ToList();
             }
@@ -144,9 +144,9 @@ namespace CRUDpr.Pages
                                 // wagon and becomes one entry of costall. Example: class 1500 plus
                                 // services 200 and 100 gives 1800.
                                 costtrain += classOfWagon.cost;
-                                // A class name is appended only if it is not already a substring
-                                // of the collected text, with a trailing space after each name.
-                                if (!classwagonname.Contains(classOfWagon.name)) classwagonname = classwagonname + classOfWagon.name + " ";
+                                // A class name is appended only if it is not already one of the
+                                // collected names, with a trailing space after each name.
+                                if (!(" " + classwagonname).Contains(" " + classOfWagon.name + " ")) classwagonname = classwagonname + classOfWagon.name + " ";
                             }
                             foreach (WagonService wagonService in db.wagonservice.Where(x => x.wagonid == wag.id).ToList())
                             {

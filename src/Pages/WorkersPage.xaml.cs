@@ -100,8 +100,8 @@ namespace CRUDpr.Pages
                         List<Worker> workerremove = db.worker.Where(x => x.id == infoWorkerClass.id).ToList();
                         foreach (var worker in workerremove) db.worker.Remove(worker);
                         // If the database refuses the delete, for example because of rows that
-                        // refer to this worker, SaveChanges throws and the error window opens. The
-                        // removal stays pending in the shared context.
+                        // refer to this worker, SaveChanges throws, the removal is dropped from the
+                        // shared context and the error window opens.
                         db.SaveChanges();
                         LoadData();
                     }
@@ -110,6 +110,7 @@ namespace CRUDpr.Pages
             }
             catch (Exception ex)
             {
+                db.ChangeTracker.Clear();
                 WriteemailErrorWindow writeemailErrorWindow = new WriteemailErrorWindow(ex);
                 writeemailErrorWindow.ShowDialog();
             }

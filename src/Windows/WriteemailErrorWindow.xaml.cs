@@ -33,7 +33,7 @@ namespace CRUDpr.Windows
                     emailMessage.To.Add(new MailboxAddress("", "support.inbox@mail.example"));
                     emailMessage.Subject = subject;
 
-                    emailMessage.Body = new TextPart(MimeKit.Text.TextFormat.Html)
+                    emailMessage.Body = new TextPart(MimeKit.Text.TextFormat.Plain)
                     {
                         Text = message
                     };
@@ -53,15 +53,22 @@ namespace CRUDpr.Windows
         }
         public async void Send(string richText)
         {
-            string comp = EmailTB.Text + ",";
-            string message = ex.Message + "\nОписание проблемы: " + richText;
-            comp += GetInfoCompClass.GetHardwareInfo("Win32_Processor", "Name")[0] + ",";
-            comp += GetInfoCompClass.GetHardwareInfo("Win32_VideoController", "Name")[0] + ",";
-            comp += GetInfoCompClass.GetHardwareInfo("Win32_DiskDrive", "Caption")[0];
-            await SendEmailAsync(message, comp);
-            MessageBox.Show("Сообщение отправлено");
-            this.DialogResult = true;
-            this.Close();
+            try
+            {
+                string comp = EmailTB.Text + ",";
+                string message = ex.Message + "\nОписание проблемы: " + richText;
+                comp += GetInfoCompClass.GetHardwareInfo("Win32_Processor", "Name")[0] + ",";
+                comp += GetInfoCompClass.GetHardwareInfo("Win32_VideoController", "Name")[0] + ",";
+                comp += GetInfoCompClass.GetHardwareInfo("Win32_DiskDrive", "Caption")[0];
+                await SendEmailAsync(message, comp);
+                MessageBox.Show("Сообщение отправлено");
+                this.DialogResult = true;
+                this.Close();
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show("Сообщение не отправлено: " + e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
         private void SendError_Click(object sender, RoutedEventArgs e)
         {
