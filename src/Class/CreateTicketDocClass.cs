@@ -11,14 +11,13 @@ namespace CRUDpr.Class
             string docPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "ticket" + idTicket + ".docx");
 
             Xceed.Document.NET.Formatting heading1 = new() {
-                FontFamily = new Xceed.Document.NET.Font("Times New Roman"), Size = 16, Position = Convert.ToInt32(40.0), FontColor = System.Drawing.Color.Black, Bold = true };
+                FontFamily = new Xceed.Document.NET.Font("Times New Roman"), Size = 16, Position = 40, FontColor = System.Drawing.Color.Black, Bold = true };
 
             Xceed.Document.NET.Formatting text = new()
             {
                 FontFamily = new Xceed.Document.NET.Font("Times New Roman"),Size = 14};
             DocX doc = DocX.Create(docPath);
-            string h = "Электронный билет №" + idTicket;
-            var paragraph = doc.InsertParagraph(h, false, heading1);
+            var paragraph = doc.InsertParagraph("Электронный билет №" + idTicket, false, heading1);
             paragraph.Alignment = Xceed.Document.NET.Alignment.left;
             doc.InsertParagraph($"Поезд №{trainPathInfo.IdTrain}" + Environment.NewLine, false, text);
             doc.InsertParagraph($"Вагон №{wagonTrainInfo.IdWagon}" + Environment.NewLine, false, text);

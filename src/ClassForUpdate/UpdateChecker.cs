@@ -39,9 +39,8 @@ namespace CRUDpr.ClassForUpdate
         }
         public async Task GetUpdate(string name,string zipurl, HttpClient client)
         {
-            HttpClient Downloadclient = client;
             var filePath = "updates";
-            HttpResponseMessage res = await Downloadclient.GetAsync(zipurl);
+            HttpResponseMessage res = await client.GetAsync(zipurl);
             if (res.IsSuccessStatusCode)
             {
                 Stream fileStream = await res.Content.ReadAsStreamAsync();

@@ -42,7 +42,7 @@ namespace CRUDpr.Pages
                 LastNameBox.Text = passengerInfo.lastname;
                 FirstNameBox.Text = passengerInfo.firstname;
                 PatronymicBox.Text = passengerInfo.patronymic;
-                BirthPicker.SelectedDate = passengerInfo.birth.ToDateTime(TimeOnly.Parse("12:00:00 AM"));
+                BirthPicker.SelectedDate = passengerInfo.birth.ToDateTime(TimeOnly.MinValue);
                 if (passengerInfo.gender == "м")
                     ManCheck.IsChecked = true;
                 else

@@ -236,7 +236,7 @@ namespace CRUDpr.Pages
                             {
                                 // costall is never empty here, because a non-empty class name
                                 // implies at least one wagon price was added.
-                                trainPath.Cost = costall.Cast<decimal>().Min();
+                                trainPath.Cost = costall.Min();
                                 trainPath.ClassWagonName = classwagonname;
                                 trainPath.Seats = seatsall;
                                 trainPathInfos.Add(trainPath);
