@@ -20,7 +20,7 @@ namespace CRUDpr.Class
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM " + WIN32_Class);
 
             //объём памяти - отдельный случай
-            int t = 0;
+            int capacity = 0;
 
             // проверим поле, если Capacity, то суммируем объём,
             // иначе просто получим значения в цикле и закинем в List
@@ -29,7 +29,7 @@ namespace CRUDpr.Class
                 case ("Capacity"):
                     foreach (ManagementObject obj in searcher.Get())
                         // преобразуем полученные байты в мегабайты
-                        t += Convert.ToInt32(Math.Round(Convert.ToDouble(obj[ClassItemField]) / 1024 / 1024));
+                        capacity += Convert.ToInt32(Math.Round(Convert.ToDouble(obj[ClassItemField]) / 1024 / 1024));
                     break;
                 default:
                     foreach (ManagementObject obj in searcher.Get())
@@ -39,7 +39,7 @@ namespace CRUDpr.Class
             }
 
             if (ClassItemField == "Capacity")
-                result.Add(t.ToString() + " Мб");
+                result.Add(capacity.ToString() + " Мб");
             return result;
         }
 

@@ -17,7 +17,7 @@ namespace CRUDpr.ClassForUpdate
     [property: JsonPropertyName("zipball_url")]
     string Zipball_url,
     [property: JsonPropertyName("prerelease")]
-    bool IsStable,
+    bool IsPrerelease,
     [property: JsonPropertyName("body")]
     string Description,
     [property: JsonPropertyName("html_url")]

@@ -121,12 +121,12 @@ namespace CRUDpr.Pages
         {
             try
             {
-                var temp = PassengerList.SelectedItem as PassengerFullInfoClass;
-                if(temp != null)
+                var passengerInfo = PassengerList.SelectedItem as PassengerFullInfoClass;
+                if(passengerInfo != null)
                 {
                     // The original ticket, passport and trip objects are passed on so the edit
                     // page can rebuild this page with the changed data.
-                    this.NavigationService.Navigate(new EditPassengerPage(tickets, passport, trainPathInfo, wagonTrainInfo, temp));
+                    this.NavigationService.Navigate(new EditPassengerPage(tickets, passport, trainPathInfo, wagonTrainInfo, passengerInfo));
                 }
                 else
                 {
@@ -159,17 +159,17 @@ namespace CRUDpr.Pages
 
                     // Passport number count gets ticket number count only.
                     count2 = 1;
-                    foreach (CRUDpr.DBContext.Ticket elma in tickets)
+                    foreach (CRUDpr.DBContext.Ticket ticket in tickets)
                     {
                         if (count == count2)
                         {
                             var lastpasp = db.passport.OrderBy(n => n).Last();
                             var lastid = db.ticket.OrderBy(n => n).LastOrDefault()?.id ?? 0;
-                            elma.id = lastid + 1;
+                            ticket.id = lastid + 1;
                             // The ticket is linked to the last saved passport, which is the one
                             // just added above.
-                            elma.passportid = lastpasp.id;
-                            db.ticket.Add(elma);
+                            ticket.passportid = lastpasp.id;
+                            db.ticket.Add(ticket);
                             // Each ticket is saved at once so that the next ticket's id is
                             // computed from it.
                             db.SaveChanges();
