@@ -17,12 +17,12 @@ namespace CRUDpr.Pages
     public partial class CheckAndSaveTicketPage : Page
     {
         ApplicationContext db = new ApplicationContext();
-        List<CRUDpr.DBContext.Ticket> tickets;
+        List<Ticket> tickets;
         List<Passport> passport;
         List<PassengerFullInfoClass> passengerFulls = new List<PassengerFullInfoClass>();
-        CRUDpr.Class.WagonTrainInfoClass wagonTrainInfo;
-        CRUDpr.Class.TrainPathInfoClass trainPathInfo;
-        public CheckAndSaveTicketPage(List<CRUDpr.DBContext.Ticket> tickets, List<Passport> passports, CRUDpr.Class.TrainPathInfoClass trainPathInfo, CRUDpr.Class.WagonTrainInfoClass wagonTrainInfo)
+        WagonTrainInfoClass wagonTrainInfo;
+        TrainPathInfoClass trainPathInfo;
+        public CheckAndSaveTicketPage(List<Ticket> tickets, List<Passport> passports, TrainPathInfoClass trainPathInfo, WagonTrainInfoClass wagonTrainInfo)
         {
             InitializeComponent();
             this.tickets = tickets;
@@ -74,45 +74,43 @@ namespace CRUDpr.Pages
                 foreach(var item in passport)
                 {
                     var el = tickets[count - 1];
+                    foreach (var doct in db.documenttype.Where(x => x.id == item.doctypeid).ToList())
                     {
-                        foreach (var doct in db.documenttype.Where(x => x.id == item.doctypeid).ToList())
+                        foreach(var human in db.humantype.Where(x => x.id == item.humantypeid).ToList())
                         {
-                            foreach(var human in db.humantype.Where(x => x.id == item.humantypeid).ToList())
+                            foreach (var c in db.citizenship.Where(x => x.id == item.citizenshipid).ToList())
                             {
-                                foreach (var c in db.citizenship.Where(x => x.id == item.citizenshipid).ToList())
-                                {
-                                    // A passenger is added only when its document type, human type
-                                    // and citizenship rows are all found. Otherwise nothing is
-                                    // added for that passport, but the number still advances.
-                                    PassengerFullInfoClass passengerFullInfoClass = new PassengerFullInfoClass();
-                                    passengerFullInfoClass.id = count;
-                                    passengerFullInfoClass.humantype = human.name;
-                                    passengerFullInfoClass.lastname = item.lastname;
-                                    passengerFullInfoClass.firstname = item.firstname;
-                                    passengerFullInfoClass.patronymic = item.patronymic;
-                                    passengerFullInfoClass.birth = item.birth;
-                                    passengerFullInfoClass.numberdoc = item.number;
-                                    passengerFullInfoClass.gender = item.gender;
-                                    passengerFullInfoClass.exemption = el.exemption;
-                                    passengerFullInfoClass.citizenship = c.name;
-                                    passengerFullInfoClass.doctype = doct.name;
-                                    passengerFullInfoClass.phone = item.phone;
-                                    passengerFullInfoClass.numberseat = el.seatnumber;
-                                    passengerFulls.Add(passengerFullInfoClass);
-                                }
+                                // A passenger is added only when its document type, human type
+                                // and citizenship rows are all found. Otherwise nothing is
+                                // added for that passport, but the number still advances.
+                                PassengerFullInfoClass passengerFullInfoClass = new PassengerFullInfoClass();
+                                passengerFullInfoClass.id = count;
+                                passengerFullInfoClass.humantype = human.name;
+                                passengerFullInfoClass.lastname = item.lastname;
+                                passengerFullInfoClass.firstname = item.firstname;
+                                passengerFullInfoClass.patronymic = item.patronymic;
+                                passengerFullInfoClass.birth = item.birth;
+                                passengerFullInfoClass.numberdoc = item.number;
+                                passengerFullInfoClass.gender = item.gender;
+                                passengerFullInfoClass.exemption = el.exemption;
+                                passengerFullInfoClass.citizenship = c.name;
+                                passengerFullInfoClass.doctype = doct.name;
+                                passengerFullInfoClass.phone = item.phone;
+                                passengerFullInfoClass.numberseat = el.seatnumber;
+                                passengerFulls.Add(passengerFullInfoClass);
                             }
                         }
-                        // Numbering advances once per passport, starting at 1, so the numbers
-                        // shown follow the passport order.
-                        count++;
                     }
+                    // Numbering advances once per passport, starting at 1, so the numbers
+                    // shown follow the passport order.
+                    count++;
                 }
                 PassengerList.ItemsSource = passengerFulls;
             }
             catch (Exception ex)
             {
                 // Any failure is shown in the error dialog and the page stays open as it was.
-                CRUDpr.Windows.WriteemailErrorWindow writeemailError = new CRUDpr.Windows.WriteemailErrorWindow(ex);
+                WriteemailErrorWindow writeemailError = new WriteemailErrorWindow(ex);
                 writeemailError.ShowDialog();
             }
         }
@@ -135,7 +133,7 @@ namespace CRUDpr.Pages
             }
             catch (Exception ex)
             {
-                CRUDpr.Windows.WriteemailErrorWindow writeemailError = new CRUDpr.Windows.WriteemailErrorWindow(ex);
+                WriteemailErrorWindow writeemailError = new WriteemailErrorWindow(ex);
                 writeemailError.ShowDialog();
             }
         }
@@ -146,7 +144,7 @@ namespace CRUDpr.Pages
             {
                 int count = 1, count2;
                 string number = "";
-                foreach (CRUDpr.DBContext.Passport el in passport)
+                foreach (Passport el in passport)
                 {
                     // The new id is the current last id plus one; on an empty passport table
                     // the first id is 1.
@@ -159,7 +157,7 @@ namespace CRUDpr.Pages
 
                     // Passport number count gets ticket number count only.
                     count2 = 1;
-                    foreach (CRUDpr.DBContext.Ticket ticket in tickets)
+                    foreach (Ticket ticket in tickets)
                     {
                         if (count == count2)
                         {
@@ -200,7 +198,7 @@ namespace CRUDpr.Pages
             }
             catch (Exception ex)
             {
-                CRUDpr.Windows.WriteemailErrorWindow writeemailError = new CRUDpr.Windows.WriteemailErrorWindow(ex);
+                WriteemailErrorWindow writeemailError = new WriteemailErrorWindow(ex);
                 writeemailError.ShowDialog();
             }
         }
