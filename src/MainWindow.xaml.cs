@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,7 +20,7 @@ namespace CRUDpr
         
         #region Ссылки
         private UpdateChecker checker = new UpdateChecker();
-        List<ClassForUpdate.Release> releases;
+        List<Release> releases;
         private System.Version? lastversion;
         private System.Version? version;
         private Task apiSend = Task.CompletedTask;

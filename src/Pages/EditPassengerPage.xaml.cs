@@ -73,7 +73,7 @@ namespace CRUDpr.Pages
         {
             try
             {
-                string name = (HumanTypeBox.SelectedItem as DBContext.HumanType).name;
+                string name = (HumanTypeBox.SelectedItem as HumanType).name;
                 if (string.IsNullOrWhiteSpace(LastNameBox.Text) || string.IsNullOrWhiteSpace(FirstNameBox.Text) || string.IsNullOrWhiteSpace(NumberDocBox.Text) ||
                     ManCheck.IsChecked == false && FemCheck.IsChecked == false || !BirthPicker.SelectedDate.HasValue || CitizenshipBox.SelectedIndex == -1 || DocumentTypeBox.SelectedIndex == -1
                     || HumanTypeBox.SelectedIndex == -1)
